@@ -378,8 +378,8 @@ namespace Scan2Config
                 return false;
             }
 
-            // Index 2 is WPA/WPA2 PSK: a 64-character key must be uppercase hex; any other length
-            // must be 8..63 characters.
+            // Index 2 is WPA/WPA2 PSK: a 64-character key must be hex, in either case; any other
+            // length must be 8..63 characters.
             if (SecurityType.SelectedIndex == 2)
             {
                 if (NetworkPasswordValue.SecurePassword.Length == 64)
@@ -401,8 +401,8 @@ namespace Scan2Config
 
         private bool isValidHexPassword(string password)
         {
-            // Uppercase only; a lowercase hex key fails this check.
-            Regex regex = new Regex("^[A-F0-9]+$");
+            // Hex digits in either case.
+            Regex regex = new Regex("^[A-Fa-f0-9]+$");
             return regex.IsMatch(password);
         }
 
