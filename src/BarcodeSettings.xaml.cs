@@ -107,7 +107,7 @@ namespace Scan2Config
                 if (textBox != null)
                 {
                     Int64 capacity = 0;
-                    Int64.TryParse((textBox.Text + e.Text), out capacity);
+                    Int64.TryParse(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text), out capacity);
                     if (capacity < 1 || capacity > Int32.MaxValue)
                     {
                         e.Handled = true;

@@ -66,20 +66,20 @@ namespace Scan2Config
 
         /// <summary>
         /// May run off the UI thread, so the grid update is marshalled through the Dispatcher. An
-        /// empty or null result leaves the progress bar showing.
+        /// empty or null result hides the progress bar and leaves the previous barcodes on screen.
         /// </summary>
         private void OnBarcodesGenerated(ImageSource[] images)
         {
-            if (images != null && images.Length != 0)
+            this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                this.Dispatcher.BeginInvoke(new Action(() =>
+                if (images != null && images.Length != 0)
                 {
                     PopulateImageListGrid(images);
-                    ProgressIndicator.Visibility = Visibility.Hidden;
-                    ImageListGrid.Visibility = Visibility.Visible;
-                    ZoomStack.Visibility = Visibility.Visible;
-                }), System.Windows.Threading.DispatcherPriority.Background);
-            }
+                }
+                ProgressIndicator.Visibility = Visibility.Hidden;
+                ImageListGrid.Visibility = Visibility.Visible;
+                ZoomStack.Visibility = Visibility.Visible;
+            }), System.Windows.Threading.DispatcherPriority.Background);
         }
 
         /// <summary>
@@ -150,25 +150,25 @@ namespace Scan2Config
 
         private void Print_Click(object sender, RoutedEventArgs e)
         {
-            try
+            // Scrolls to the top first so the visual is captured from its origin. The preview
+            // is queued at Background priority so the scroll is applied before the capture.
+            ScrollContainer.ScrollToTop();
+            this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                // Scrolls to the top first so the visual is captured from its origin. The preview
-                // is queued at Background priority so the scroll is applied before the capture.
-                ScrollContainer.ScrollToTop();
-                this.Dispatcher.BeginInvoke(new Action(() =>
+                try
                 {
                     PrintPreview.ShowPrintPreview(Properties.Resources.Clone_Configuration, ImageListGrid);
-                }), System.Windows.Threading.DispatcherPriority.Background);
-            }
-            catch (Exception)
-            {
-                // Falls back to a plain print dialog if showing the preview throws synchronously.
-                OldPrintDialog(sender, e);
-            }
+                }
+                catch (Exception)
+                {
+                    // Falls back to a plain print dialog if showing the preview throws.
+                    OldPrintDialog(sender, e);
+                }
+            }), System.Windows.Threading.DispatcherPriority.Background);
         }
 
         /// <summary>
-        /// Any exception during printing is swallowed, so a failure here shows nothing to the user.
+        /// Any exception during printing is shown to the user in a message box.
         /// </summary>
         private void OldPrintDialog(object sender, RoutedEventArgs e)
         {
@@ -185,8 +185,9 @@ namespace Scan2Config
                     dialog.PrintVisual(ImageListGrid, Properties.Resources.Barcode_Configuration);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, Properties.Resources.Scan2Config, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

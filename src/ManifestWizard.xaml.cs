@@ -135,7 +135,7 @@ namespace Scan2Config
 
         /// <summary>
         /// Appends the bare file name to the manifest and copies the file into the manifest folder.
-        /// A missing source adds no line; an existing copy is kept and reported.
+        /// A missing source adds no line; an existing copy is kept and reported, as is a failed copy.
         /// </summary>
         private string WriteLineToManifest(string filename)
         {
@@ -148,6 +148,7 @@ namespace Scan2Config
                 
                 if (!CopyFile(filename))
                 {
+                    if (!File.Exists(Path + getFileOnly(filename))) return filename + " could not be copied to the manifest directory";
                     return filename + " already exists in the manifest directory. The one already stored there will be used.";
                 }
             }

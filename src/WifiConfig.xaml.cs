@@ -221,23 +221,23 @@ namespace Scan2Config
             string errorMessage = null;
             if(validateSettings(ref errorMessage))
             {
-                try
-                {
-                    // Scrolls to the top so the preview captures the grid from its origin rather
-                    // than the scrolled offset.
-                    ScrollContainer.ScrollToTop();
-                    this.Dispatcher.BeginInvoke(
-                        (Action)delegate()
+                // Scrolls to the top so the preview captures the grid from its origin rather
+                // than the scrolled offset.
+                ScrollContainer.ScrollToTop();
+                this.Dispatcher.BeginInvoke(
+                    (Action)delegate()
+                    {
+                        try
                         {
                             PrintPreview.ShowPrintPreview(Properties.Resources.Barcode_Configuration, ImageListGrid);
-                        },
-                        DispatcherPriority.Background);
-                }
-                catch (System.Exception)
-                {
-                    // Falls back to the plain WPF print dialog if the preview cannot be shown.
-                    OldPrintDialog(sender, e);
-                }
+                        }
+                        catch (System.Exception)
+                        {
+                            // Falls back to the plain WPF print dialog if the preview cannot be shown.
+                            OldPrintDialog(sender, e);
+                        }
+                    },
+                    DispatcherPriority.Background);
             }
             else
             {
@@ -288,8 +288,9 @@ namespace Scan2Config
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, Properties.Resources.Scan2Config, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -353,7 +354,7 @@ namespace Scan2Config
                 if (tbox != null)
                 {
                     long port = 0;
-                    long.TryParse(tbox.Text + e.Text, out port);
+                    long.TryParse(tbox.Text.Remove(tbox.SelectionStart, tbox.SelectionLength).Insert(tbox.SelectionStart, e.Text), out port);
                     if (port < 1 || port > 65535)
                     {
                         e.Handled = true;
