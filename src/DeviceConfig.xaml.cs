@@ -177,8 +177,7 @@ namespace Scan2Config
                 ScrollContainer.ScrollToTop();
 
                 PrintDialog dialog = new PrintDialog();
-                Nullable<bool> result = dialog.ShowDialog();
-                if (result.HasValue && result == true)
+                if (dialog.ShowDialog() == true)
                 {
                     ScrollContainer.ScrollToTop();
 
@@ -197,9 +196,9 @@ namespace Scan2Config
             // Only Image children are collected, and the number TextBlocks are skipped.
             foreach (var child in ImageListGrid.Children)
             {
-                if (child is Image)
+                if (child is Image image)
                 {
-                    images.Add(child as Image);
+                    images.Add(image);
                 }
             }
             ImageUtils.SaveImages(images);

@@ -23,13 +23,11 @@ namespace Scan2Config
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            bool True = true;
-            var path = new OpenFileDialog();
+            var dialog = new OpenFileDialog();
 
-            bool? dialog = path.ShowDialog();
-            if (dialog != null && dialog.HasValue && dialog.GetValueOrDefault().Equals(True))
+            if (dialog.ShowDialog() == true)
             {
-                filename = path.FileName;
+                filename = dialog.FileName;
                 FileText.Text = filename;
             }
             else

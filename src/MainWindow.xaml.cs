@@ -21,13 +21,13 @@ namespace Scan2Config
         {
             if (e.OriginalSource != Tabs) return;
 
-            if (Tabs.SelectedItem is DeviceConfig)
+            if (Tabs.SelectedItem is DeviceConfig deviceConfig)
             {
-                ((DeviceConfig)Tabs.SelectedItem).GenerateBarcode();
+                deviceConfig.GenerateBarcode();
             }
-            else if (Tabs.SelectedItem is WifiConfig)
+            else if (Tabs.SelectedItem is WifiConfig wifiConfig)
             {
-                ((WifiConfig)Tabs.SelectedItem).GenerateBarcode();
+                wifiConfig.GenerateBarcode();
             }
         }
     }

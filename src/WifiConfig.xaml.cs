@@ -98,9 +98,8 @@ namespace Scan2Config
 
                 if (IP_Address.SelectedItem != null) configData.dxu.ip = IP_Address.SelectedItem.ToString();
 
-                // Seeds port with the model default so a failed parse leaves configData.dxu.port
-                // unchanged.
-                int port = configData.dxu.port;
+                // A port that does not parse leaves configData.dxu.port at the model default.
+                int port;
                 if (Int32.TryParse(PortNumber.Text, out port)) configData.dxu.port = port;
                 if (!String.IsNullOrWhiteSpace(DeployManifest.Text)) configData.dxu.manifest = DeployManifest.Text;
 
@@ -271,21 +270,16 @@ namespace Scan2Config
                 // All pages are selected by default while still letting the user choose a range.
                 printDlg.PageRangeSelection = PageRangeSelection.AllPages;
                 printDlg.UserPageRangeEnabled = true;
-                var capa = printDlg.PrintTicket;
                 double printableAreaHeight = printDlg.PrintableAreaHeight;
                 double printableAreaWidth = printDlg.PrintableAreaWidth;
 
 
                 MessageBox.Show(printableAreaHeight + "," + printableAreaWidth);
 
-                bool? display = printDlg.ShowDialog();
-                if (display.HasValue)
+                if (printDlg.ShowDialog() == true)
                 {
-                    if (display == true)
-                    {
-                        ScrollContainer.ScrollToTop();
-                        printDlg.PrintVisual(ImageListGrid, Properties.Resources.Barcode_Configuration);
-                    }
+                    ScrollContainer.ScrollToTop();
+                    printDlg.PrintVisual(ImageListGrid, Properties.Resources.Barcode_Configuration);
                 }
             }
             catch (Exception ex)
@@ -305,9 +299,9 @@ namespace Scan2Config
                 List<Image> images = new List<Image>();
                 foreach (UIElement child in ImageListGrid.Children)
                 {
-                    if (child is Image)
+                    if (child is Image image)
                     {
-                        images.Add(child as Image);
+                        images.Add(image);
                     }
                 }
                 ImageUtils.SaveImages(images);

@@ -111,48 +111,33 @@ namespace Scan2Config.Model
     class JsonHelper
     {
         /// <summary>
-        /// Serializaiton Function
+        /// Serializes t to a JSON string.
         /// </summary>
-        /// <typeparam type="T"></typeparam>
-        /// <param Object></param>
-        /// <returns JSon String></returns>
         public static string JsonSerializer<T>(T t)
         {
             // The serializer writes UTF-8, so decoding the buffer as UTF-8 gives back the same
             // text.
             var ser = new DataContractJsonSerializer(typeof(T));
-            String jsonString;
             using (MemoryStream ms = new MemoryStream())
             {
-
                 ser.WriteObject(ms, t);
-                jsonString = Encoding.UTF8.GetString(ms.ToArray());
-                ms.Close();
+                return Encoding.UTF8.GetString(ms.ToArray());
             }
-
-            return jsonString;
-
         }
 
 
         /// <summary>
-        /// Deserialization Function
+        /// Deserializes a T from a JSON string.
         /// </summary>
-        /// <typeparam type="T"></typeparam>
-        /// <param jsonString></param>
-        /// <returns Object></returns>
         public static T JsonDeserialize<T>(string jsonString)
         {
             // Throws on null or malformed input; members absent from the JSON keep their defaults,
             // such as 0 or null.
             DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(T));
-            T obj;
-
             using (MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(jsonString)))
             {
-                obj = (T)ser.ReadObject(ms);
+                return (T)ser.ReadObject(ms);
             }
-            return obj;
         }
     }
 }
