@@ -221,9 +221,9 @@ namespace Scan2Config
         private void Zoom_In(object sender, RoutedEventArgs e)
         {
             double zoomFactor = 1.1;
-            double zoomFactor_Max = 2.75;
+            double zoomLimit = 2.75;
 
-            if (Scale.ScaleX < zoomFactor_Max)
+            if (Scale.ScaleX < zoomLimit)
             {
                 ZoomIn.IsEnabled = true;
                 ZoomOut.IsEnabled = true;
@@ -244,9 +244,9 @@ namespace Scan2Config
         private void Zoom_Out(object sender, RoutedEventArgs e)
         {
             double zoomFactor = 1.1;
-            double zoomFactor_Min = 1;
+            double zoomLimit = 1;
 
-            if (Scale.ScaleX > zoomFactor_Min)
+            if (Scale.ScaleX > zoomLimit)
             {
                 ZoomIn.IsEnabled = true;
                 ZoomOut.IsEnabled = true;

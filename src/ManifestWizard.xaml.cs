@@ -23,10 +23,10 @@ namespace Scan2Config
         /// <summary>
         /// All manifests and the files they list are written to this single folder.
         /// </summary>
-        private static string Path = @"c:\Velrara\DXUManifests\";
-        private static string Config  = "[Config]\n";
-        private static string App     = "[Install]\n";
-        private static string Update  = "[Update]\n";
+        private static string ManifestDirectory = @"c:\Velrara\DXUManifests\";
+        private static string ConfigHeader  = "[Config]\n";
+        private static string InstallHeader = "[Install]\n";
+        private static string UpdateHeader  = "[Update]\n";
         public  string ManifestName { get; set; }
 
 
@@ -43,16 +43,16 @@ namespace Scan2Config
         /// </summary>
         private void OK_Click(object sender, RoutedEventArgs e)
         {
-            Directory.CreateDirectory(ManifestWizard.Path);
+            Directory.CreateDirectory(ManifestWizard.ManifestDirectory);
             string manifestName = ManifestBox.Text;
             if (!String.IsNullOrWhiteSpace(manifestName))
             {
-                if (File.Exists(ManifestWizard.Path + manifestName))
+                if (File.Exists(ManifestWizard.ManifestDirectory + manifestName))
                 {
                     if (MessageBox.Show("Manifest file exists, overwrite?", "Overwrite?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
                         // The old file is deleted first because every write below appends.
-                        File.Delete(ManifestWizard.Path + manifestName);
+                        File.Delete(ManifestWizard.ManifestDirectory + manifestName);
                         WriteManifest();
                     }
                     else return;
@@ -72,25 +72,25 @@ namespace Scan2Config
         /// </summary>
         private void WriteManifest()
         {
-            ManifestName = ManifestWizard.Path + ManifestBox.Text;
+            ManifestName = ManifestWizard.ManifestDirectory + ManifestBox.Text;
 
             List<string> errors = new List<string>();
             
             if (!String.IsNullOrWhiteSpace(ConfigPicker.filename))
             {
-                string[] e = WriteConfigToManifest();
-                if (e != null) errors.AddRange(e);
+                string[] sectionErrors = WriteConfigToManifest();
+                if (sectionErrors != null) errors.AddRange(sectionErrors);
             }
 
             if (!String.IsNullOrWhiteSpace(FirmwarePicker.filename))
             {
-                string[] e = WriteFirmwareToManifest();
-                if (e != null) errors.AddRange(e);
+                string[] sectionErrors = WriteFirmwareToManifest();
+                if (sectionErrors != null) errors.AddRange(sectionErrors);
             }
             if (Applist.Count > 0)
             {
-                string[] e = WriteApplicationsToManifest();
-                if (e != null) errors.AddRange(e);
+                string[] sectionErrors = WriteApplicationsToManifest();
+                if (sectionErrors != null) errors.AddRange(sectionErrors);
             }
 
             if (errors.Count > 0)
@@ -102,7 +102,7 @@ namespace Scan2Config
 
         private string[] WriteConfigToManifest()
         {
-            WriteManifestHeader(ManifestWizard.Config);
+            WriteManifestHeader(ManifestWizard.ConfigHeader);
 
             string error = WriteLineToManifest(ConfigPicker.filename);
             if (String.IsNullOrWhiteSpace(error)) return null;
@@ -111,7 +111,7 @@ namespace Scan2Config
 
         private string[] WriteFirmwareToManifest()
         {
-            WriteManifestHeader(ManifestWizard.Update);
+            WriteManifestHeader(ManifestWizard.UpdateHeader);
 
             string error = WriteLineToManifest(FirmwarePicker.filename);
             if (String.IsNullOrWhiteSpace(error)) return null;
@@ -120,7 +120,7 @@ namespace Scan2Config
 
         private string[] WriteApplicationsToManifest()
         {
-            WriteManifestHeader(ManifestWizard.App);
+            WriteManifestHeader(ManifestWizard.InstallHeader);
 
             List<string> errors = new List<string>();
             foreach (FilePicker picker in Applist)
@@ -141,14 +141,14 @@ namespace Scan2Config
         {
             if (File.Exists(filename))
             {
-                using (StreamWriter output = File.AppendText(ManifestWizard.Path + ManifestBox.Text))
+                using (StreamWriter output = File.AppendText(ManifestWizard.ManifestDirectory + ManifestBox.Text))
                 {
                     output.WriteLine(getFileOnly(filename));
                 }
                 
                 if (!CopyFile(filename))
                 {
-                    if (!File.Exists(Path + getFileOnly(filename))) return filename + " could not be copied to the manifest directory";
+                    if (!File.Exists(ManifestDirectory + getFileOnly(filename))) return filename + " could not be copied to the manifest directory";
                     return filename + " already exists in the manifest directory. The one already stored there will be used.";
                 }
             }
@@ -162,11 +162,11 @@ namespace Scan2Config
 
         private void WriteManifestHeader(string tag)
         {
-            using (StreamWriter output = File.AppendText(ManifestWizard.Path + ManifestBox.Text))
+            using (StreamWriter output = File.AppendText(ManifestWizard.ManifestDirectory + ManifestBox.Text))
             {
                 // Every header but [Config] gets a blank line before it; Config is always first
                 // when present.
-                if(!tag.Equals(ManifestWizard.Config)) output.WriteLine();
+                if(!tag.Equals(ManifestWizard.ConfigHeader)) output.WriteLine();
                 output.WriteLine(tag);
             }
         }
@@ -186,7 +186,7 @@ namespace Scan2Config
             {
                 if (File.Exists(filename))
                 {
-                    File.Copy(filename, Path + getFileOnly(filename));
+                    File.Copy(filename, ManifestDirectory + getFileOnly(filename));
                     return true;
                 }
             }

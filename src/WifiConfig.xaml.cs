@@ -246,18 +246,18 @@ namespace Scan2Config
 
         private void BrowseManifest_Click(object sender, RoutedEventArgs e)
         {
-            OpenFileDialog file = new OpenFileDialog()
+            OpenFileDialog dialog = new OpenFileDialog()
             {
                 FileName = "example",
                 DefaultExt = ".ini",
                 Filter = "Deploy Files (*.ini)|*.ini"
             };
 
-            bool? result = file.ShowDialog();
+            bool? result = dialog.ShowDialog();
 
             if (result == true)
             {
-                DeployManifest.Text = file.FileName;
+                DeployManifest.Text = dialog.FileName;
             }
         }
 
