@@ -98,7 +98,7 @@ namespace Scan2Config
             {
                 var rowDefinition = new RowDefinition
                 {
-                    Height = new GridLength(0, GridUnitType.Auto)
+                    Height = GridLength.Auto
                 };
                 ImageListGrid.RowDefinitions.Add(rowDefinition);
 

@@ -5,6 +5,7 @@ using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Windows.Controls;
+using System.Net;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 
@@ -167,7 +168,7 @@ namespace Scan2Config
 
 
                 RowDefinition rowDefinition = new RowDefinition();
-                rowDefinition.Height = new GridLength(0, GridUnitType.Auto);
+                rowDefinition.Height = GridLength.Auto;
                 ImageListGrid.RowDefinitions.Add(rowDefinition);
 
                 TextBlock textBlock = new TextBlock();
@@ -349,7 +350,7 @@ namespace Scan2Config
                 {
                     long port = 0;
                     long.TryParse(tbox.Text.Remove(tbox.SelectionStart, tbox.SelectionLength).Insert(tbox.SelectionStart, e.Text), out port);
-                    if (port < 1 || port > 65535)
+                    if (port < 1 || port > IPEndPoint.MaxPort)
                     {
                         e.Handled = true;
                     }
