@@ -52,7 +52,7 @@ namespace Scan2Config
             OnTextChanged(AztecCapacity, AztecCapacityText);
         }
 
-        private void QRCodeCapacity_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
+        private void QRCodeCapacity_TextChanged(object sender, TextChangedEventArgs e)
         {
             e.Handled = true;
             OnTextChanged(QRCodeCapacity, QRCodeCapacityText);
@@ -62,7 +62,7 @@ namespace Scan2Config
         /// Shows a readable size beside a capacity box. A zero, empty or unparsable entry leaves
         /// the previous label text in place.
         /// </summary>
-        private void OnTextChanged(System.Windows.Controls.TextBox textBox, System.Windows.Controls.TextBlock textBlock)
+        private void OnTextChanged(TextBox textBox, TextBlock textBlock)
         {
             if (textBox != null && textBlock != null)
             {
@@ -122,7 +122,7 @@ namespace Scan2Config
         /// </summary>
         private void SaveSettings(object sender, RoutedEventArgs e)
         {
-            var settings = this.DataContext as Scan2Config.Utility.Scan2ConfigSettings;
+            var settings = this.DataContext as Scan2ConfigSettings;
             if (settings != null)
             {
                 SettingsManager.SerializeAndRefresh(settings);

@@ -57,10 +57,10 @@ namespace Scan2Config
                     FixedDocumentSequence fds = doc.GetFixedDocumentSequence();
 
                     // open preview window
-                    var stringReader = new System.IO.StringReader(_previewWindowXaml.Replace("@@TITLE", System.Security.SecurityElement.Escape(title)).Replace("@@PrintPreview", System.Security.SecurityElement.Escape(Properties.Resources.Print_Preview)));
+                    var stringReader = new StringReader(_previewWindowXaml.Replace("@@TITLE", System.Security.SecurityElement.Escape(title)).Replace("@@PrintPreview", System.Security.SecurityElement.Escape(Properties.Resources.Print_Preview)));
                     using (var xmlReader = new XmlTextReader(stringReader))
                     {
-                        var window = System.Windows.Markup.XamlReader.Load(xmlReader) as Window;
+                        var window = XamlReader.Load(xmlReader) as Window;
                         var viewer = LogicalTreeHelper.FindLogicalNode(window, "dv1") as DocumentViewer;
                         viewer.Document = fds;
 

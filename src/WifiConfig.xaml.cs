@@ -173,16 +173,16 @@ namespace Scan2Config
 
                 TextBlock textBlock = new TextBlock();
                 textBlock.Text = (count + 1).ToString();
-                textBlock.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-                textBlock.VerticalAlignment = System.Windows.VerticalAlignment.Center;
+                textBlock.HorizontalAlignment = HorizontalAlignment.Center;
+                textBlock.VerticalAlignment = VerticalAlignment.Center;
                 Grid.SetColumn(textBlock, 0);
                 Grid.SetRow(textBlock, count);
                 ImageListGrid.Children.Add(textBlock);
 
                 Image toAdd = new Image();
                 toAdd.Source = image;
-                toAdd.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-                toAdd.VerticalAlignment = System.Windows.VerticalAlignment.Center;
+                toAdd.HorizontalAlignment = HorizontalAlignment.Center;
+                toAdd.VerticalAlignment = VerticalAlignment.Center;
                 // Indices 0, 1 and 3 are QR, Aztec and Data Matrix, the square formats, which are
                 // fixed to 85x85; PDF417 and Code 128 keep their natural size.
                 if (WifiBarcodeType.SelectedIndex == 0 || WifiBarcodeType.SelectedIndex == 1 || WifiBarcodeType.SelectedIndex == 3)
@@ -204,7 +204,7 @@ namespace Scan2Config
         /// Index order must match the WifiBarcodeType items in the XAML; any unknown index falls
         /// back to QR.
         /// </summary>
-        private ZXing.BarcodeFormat GetSelectedBarcodeType()
+        private BarcodeFormat GetSelectedBarcodeType()
         {
             switch (WifiBarcodeType.SelectedIndex)
             {
@@ -231,7 +231,7 @@ namespace Scan2Config
                         {
                             PrintPreview.ShowPrintPreview(Properties.Resources.Barcode_Configuration, ImageListGrid);
                         }
-                        catch (System.Exception)
+                        catch (Exception)
                         {
                             // Falls back to the plain WPF print dialog if the preview cannot be shown.
                             OldPrintDialog(sender, e);
@@ -267,7 +267,7 @@ namespace Scan2Config
             try
             {
                 ScrollContainer.ScrollToTop();
-                System.Windows.Controls.PrintDialog printDlg = new System.Windows.Controls.PrintDialog();
+                PrintDialog printDlg = new PrintDialog();
                 // All pages are selected by default while still letting the user choose a range.
                 printDlg.PageRangeSelection = PageRangeSelection.AllPages;
                 printDlg.UserPageRangeEnabled = true;
